@@ -1,0 +1,33 @@
+using System;
+using galnevex.Desktop.Entities;
+using System.Xml.Serialization;
+
+namespace galnevex.OPSE.Entities
+{
+    public partial class OPSE_ObservacoesAluno
+    {
+        /// <summary>
+        /// Indicator letters map as A excellence, B moderate risk, C high risk; comparisons are
+        /// exact and case-sensitive.
+        /// </summary>
+        public bool IsRiscoElevado()
+        {
+            return (IndicadorRisco == "C"); 
+        }
+        public bool IsRiscoModerado()
+        {
+            return (IndicadorRisco == "B"); 
+        }
+        public bool IsExcelencia()
+        {
+            return (IndicadorRisco == "A");
+        }
+        /// <summary>
+        /// True for any non-empty indicator, including letters outside A, B and C.
+        /// </summary>
+        public bool HasResults()
+        {
+            return !String.IsNullOrEmpty(IndicadorRisco);
+        }
+    }
+}
