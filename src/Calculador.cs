@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using InovarDal.IdentDataConnection;
+using static InovarDal.IdentDataConnection;
 using InovarServices;
 using InovarServices.EnsinoBasico;
 using InovarServices.GLOBAL_;

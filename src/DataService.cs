@@ -96,6 +96,10 @@ namespace galnevex.OPSE
         {
             return IdentDataConnection.Select<OPSE_ObservacoesAluno>(x => x.AnoLetivo <= maxAnoLetivo);
         }
+        public List<OPSE_ObservacoesAluno> GetObservacoesAlunos(List<int> idsAlunos)
+        {
+            return IdentDataConnection.Select<OPSE_ObservacoesAluno>(x => idsAlunos.Contains(x.IdAluno));
+        }
 
         public static bool TemConfig(int anoLetivo)
         {

@@ -2,10 +2,12 @@ using System;
 using galnevex.Desktop.Entities;
 using System.Xml.Serialization;
 
-namespace galnevex.OPSE.Entities
+namespace galnevex.Desktop.Entities
 {
     public partial class OPSE_ObservacoesAluno
     {
+        public string IndicadorRisco { get; set; }
+
         /// <summary>
         /// Indicator letters map as A excellence, B moderate risk, C high risk; comparisons are
         /// exact and case-sensitive.
