@@ -60,7 +60,8 @@ namespace ServiceStack.OrmLite
         internal static string TipoSql(Type tipo)
         {
             if (tipo == typeof(int) || tipo == typeof(bool)) return "INTEGER";
-            if (tipo == typeof(double)) return "REAL";
+            // REAL affinity all the same; Mono.Data.Sqlite reads a column declared REAL back as a float.
+            if (tipo == typeof(double)) return "DOUBLE";
             return tipo == typeof(string) ? "TEXT" : null;
         }
 
