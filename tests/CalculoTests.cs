@@ -94,7 +94,7 @@ namespace galnevex.OPSE.Tests
         {
             var alunos = Enumerable.Range(1, 4).Select(x => Aluno(x, 3)).ToArray();
             var naturalidades = new[] { "", " pt", "BR", "PT" };
-            var escaloes = new[] { "A", " 1b ", "C", null };
+            var escaloes = new[] { "1a", " B ", "C", null };
             for (int i = 0; i < alunos.Length; i++)
             {
                 alunos[i].Matricula.EscalaoAse = escaloes[i];
