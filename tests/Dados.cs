@@ -127,7 +127,7 @@ namespace galnevex.OPSE.Tests
 
         public static T Procura<T>(Control raiz, string nome) where T : Control
         {
-            return (T)raiz.Controls.Find(nome, true)[0];
+            return raiz.Controls.Select(x => x.Name == nome && x is T ? (T)x : Procura<T>(x, nome)).FirstOrDefault(x => x != null);
         }
 
         public static string[] Celulas(DataGridView dg, int linha)
