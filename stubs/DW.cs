@@ -57,7 +57,7 @@ namespace DW
         /// </summary>
         public static IEnumerable<Student> ComNotasNumericas(this IEnumerable<Student> students, PeriodsEnum periodo)
         {
-            return students.Select(s => s.ComNotas(s.Notas.Where(n => n.Periodo == periodo && n.Numerica)));
+            return students.Select(s => s.ComNotas(s.NotasNumericas(periodo)));
         }
     }
 }
@@ -95,7 +95,7 @@ namespace DW.Entities
         public PeriodsEnum Periodo { get; set; }
         public string Valor { get; set; }
 
-        public bool Numerica => double.TryParse(Valor, NumberStyles.Float, CultureInfo.InvariantCulture, out _);
+        public double? ValorNumerico => double.TryParse(Valor, NumberStyles.Float, CultureInfo.InvariantCulture, out double v) ? v : (double?)null;
     }
 
     public class Student
@@ -116,14 +116,19 @@ namespace DW.Entities
             return copia;
         }
 
+        internal IEnumerable<Nota> NotasNumericas(PeriodsEnum p)
+        {
+            return Notas.Where(n => n.Periodo == p && n.ValorNumerico.HasValue);
+        }
+
         public bool TenhoNotasQuantitativas(PeriodsEnum p)
         {
-            return Notas.Any(n => n.Periodo == p && n.Numerica);
+            return NotasNumericas(p).Any();
         }
 
         public double MediaAluno(PeriodsEnum p)
         {
-            return Notas.Where(n => n.Periodo == p && n.Numerica).Average(n => double.Parse(n.Valor, CultureInfo.InvariantCulture));
+            return NotasNumericas(p).Average(n => n.ValorNumerico.Value);
         }
     }
 }
