@@ -1,5 +1,4 @@
 using System;
-using galnevex.Desktop.Entities;
 using System.Xml.Serialization;
 
 namespace galnevex.Desktop.Entities
