@@ -28,8 +28,8 @@ namespace galnevex.OPSE.UI
         /// </summary>
         private void InitializeComponent()
         {
-            Gizmox.WebGUI.Forms.DataGridViewCellStyle dataGridViewCellStyle = new Gizmox.WebGUI.Forms.DataGridViewCellStyle();
-            Gizmox.WebGUI.Forms.DataGridViewCellStyle dataGridViewCellStyle0 = new Gizmox.WebGUI.Forms.DataGridViewCellStyle();
+            Gizmox.WebGUI.Forms.DataGridViewCellStyle dataGridViewCellStyle1 = new Gizmox.WebGUI.Forms.DataGridViewCellStyle();
+            Gizmox.WebGUI.Forms.DataGridViewCellStyle dataGridViewCellStyle2 = new Gizmox.WebGUI.Forms.DataGridViewCellStyle();
             this.dg = new Gizmox.WebGUI.Forms.DataGridView();
             this.colAno = new Gizmox.WebGUI.Forms.DataGridViewTextBoxColumn();
             this.colTurma = new Gizmox.WebGUI.Forms.DataGridViewTextBoxColumn();
@@ -61,9 +61,9 @@ namespace galnevex.OPSE.UI
             // 
             // colAno
             // 
-            dataGridViewCellStyle.Alignment = Gizmox.WebGUI.Forms.DataGridViewContentAlignment.MiddleCenter;
-            dataGridViewCellStyle.FormatProvider = new System.Globalization.CultureInfo("pt-PT");
-            this.colAno.DefaultCellStyle = dataGridViewCellStyle;
+            dataGridViewCellStyle1.Alignment = Gizmox.WebGUI.Forms.DataGridViewContentAlignment.MiddleCenter;
+            dataGridViewCellStyle1.FormatProvider = new System.Globalization.CultureInfo("pt-PT");
+            this.colAno.DefaultCellStyle = dataGridViewCellStyle1;
             this.colAno.HeaderText = "Ano letivo";
             this.colAno.Name = "colAno";
             this.colAno.ReadOnly = true;
@@ -71,9 +71,9 @@ namespace galnevex.OPSE.UI
             // 
             // colTurma
             // 
-            dataGridViewCellStyle0.Alignment = Gizmox.WebGUI.Forms.DataGridViewContentAlignment.MiddleCenter;
-            dataGridViewCellStyle0.FormatProvider = new System.Globalization.CultureInfo("pt-PT");
-            this.colTurma.DefaultCellStyle = dataGridViewCellStyle0;
+            dataGridViewCellStyle2.Alignment = Gizmox.WebGUI.Forms.DataGridViewContentAlignment.MiddleCenter;
+            dataGridViewCellStyle2.FormatProvider = new System.Globalization.CultureInfo("pt-PT");
+            this.colTurma.DefaultCellStyle = dataGridViewCellStyle2;
             this.colTurma.HeaderText = "Turma";
             this.colTurma.Name = "colTurma";
             this.colTurma.ReadOnly = true;
