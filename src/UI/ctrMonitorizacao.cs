@@ -63,11 +63,11 @@ namespace galnevex.OPSE.UI
             DTOTurmas firstTurma = null;
             foreach (var turma in turmas)
             {
-                var Totais = AnaliseService.GetTotaisTurma(turma.PK_Turma);
+                var totais = AnaliseService.GetTotaisTurma(turma.PK_Turma);
                 // Classes with no flagged students get no row. The first class that does get a row
                 // is the one shown on load.
-                if (Totais.TotalSinalizados <= 0) continue;
-                int idx = dg.Rows.Add(turma.NomeAnoEscolarFinal, turma.NomeTurma, Totais.GetPercentAsString(Totais.TotalSinalizados), Totais.GetPercentAsString(Totais.TotalExcelencia), Totais.GetPercentAsString(Totais.TotalRiscoModerado), Totais.GetPercentAsString(Totais.TotalRiscoElevado));
+                if (totais.TotalSinalizados <= 0) continue;
+                int idx = dg.Rows.Add(turma.NomeAnoEscolarFinal, turma.NomeTurma, totais.GetPercentAsString(totais.TotalSinalizados), totais.GetPercentAsString(totais.TotalExcelencia), totais.GetPercentAsString(totais.TotalRiscoModerado), totais.GetPercentAsString(totais.TotalRiscoElevado));
                 // The row Tag keeps the class DTO, which dg_CellClick casts back to DTOTurmas.
                 dg.Rows[idx].Tag = turma;
                 if (firstTurma == null) firstTurma = turma;
@@ -168,9 +168,9 @@ namespace galnevex.OPSE.UI
         {
             // Ordering settings are read here, before the task starts, and the export lambda uses
             // these captured values.
-            var _ctx = ApplicationHelper.GetFromApplication();
-            bool ordemAlfa = _ctx.Config.OrdenarPautaAlfabeticamente;
-            bool ordemProcesso = _ctx.Config.NumPautaTurmaProcesso;
+            var ctx = ApplicationHelper.GetFromApplication();
+            bool ordemAlfa = ctx.Config.OrdenarPautaAlfabeticamente;
+            bool ordemProcesso = ctx.Config.NumPautaTurmaProcesso;
 
             var task = new ASyncTask(300, "", null);
 
