@@ -29,7 +29,7 @@ namespace galnevex.OPSE
             Dictionary<TipoDados, double> coeficientesSucesso = config.Sucesso.GroupBy(x => x.Tipo).ToDictionary(x => x.Key, z => z.First().Coeficiente);
             Dictionary<TipoDados, double> coeficientesInsucesso = config.Insucesso.GroupBy(x => x.Tipo).ToDictionary(x => x.Key, z => z.First().Coeficiente);
 
-            var levels = new List<LevelEnum>() { LevelEnum.Y5 }.ToArray();
+            var levels = new[] { LevelEnum.Y5 };
             // Only fifth-year data is loaded, and every optional warehouse section is switched off
             // because only student and enrolment data are read.
             var wareHouse = new DataWareHouseLoader(anoLetivo, false, nifEscola, levels).GetWareHouse(turmas: false, atividades: false, avaliacoes: false, avaliacoesGerais: false, circulares: false, comportamento: false, disciplinas: false, educandos: false);
